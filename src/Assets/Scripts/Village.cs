@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "Village", menuName = "Custom/Village")]
+public class Village : ScriptableObject
+{
+    public GameObject prefab;
+    public Tile groundTile;
+}
