@@ -1,0 +1,7 @@
+public enum Technologies
+{
+    None,
+    Agriculture,
+    Mining,
+    Sailing
+}
