@@ -108,7 +108,7 @@ public class Game
         GameObject arrow = Make("Arrow", prefabs, typeof(RectTransform), typeof(Image));
 
         // the scene
-        manager = Make("Game Manager", scene, typeof(GameManager)).GetComponent<GameManager>();
+        manager = Make("Game Manager", scene, typeof(GameManager), typeof(InputHandler)).GetComponent<GameManager>();
         GameObject camera = Make("Main Camera", scene, typeof(Camera));
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3((width - 1) / 2f, 10, (height - 1) / 2f);
