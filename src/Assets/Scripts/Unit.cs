@@ -28,6 +28,7 @@ public abstract class Unit : Interacable
     private void OnDestroy()
     {
         GameManager.instance.map.DeleteHighlights();
+        GameManager.instance.OnStartTurn -= StartTurn;
     }
 
     private void FixedUpdate()
