@@ -69,6 +69,7 @@ public class TileHandler : Interacable
 
     public override void StartTurn()
     {
+        _village = null;
         foreach (Interacable interacable in GameManager.instance.currentPlayer.Interactables)
         {
             if(interacable is VillageController)
@@ -121,6 +122,7 @@ public class TileHandler : Interacable
 
     public override void OnUnfocus()
     {
+        base.OnUnfocus();
         DespawnTileFrame();
 
         GameManager.instance.GlobalUI.HideRecourceUI();
