@@ -59,7 +59,7 @@ namespace UnityEngine
         {
             for (Type t = from.GetType(); t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsNotSerialized)
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)))
                         f.SetValue(to, CopyValue(f.GetValue(from), copies));
         }
 
@@ -78,7 +78,7 @@ namespace UnityEngine
                 foreach (object item in list) result.Add(CopyValue(item, copies));
                 return result;
             }
-            if (value == null || value is string || !value.GetType().IsClass || !value.GetType().IsSerializable) return value;
+            if (value == null || value is string || !value.GetType().IsClass || !value.GetType().IsDefined(typeof(SerializableAttribute), false)) return value;
             object clone = Activator.CreateInstance(value.GetType());
             CopyFields(value, clone, copies);
             return clone;
