@@ -149,9 +149,9 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() where T : Component
         {
-            for (Transform t = transform; t != null; t = t.parent)
-                if (t.GetComponent<T>() != null) return t.GetComponent<T>();
-            return null;
+            T found = null;
+            for (Transform t = transform; found == null && t != null; t = t.parent) found = t.GetComponent<T>();
+            return found;
         }
     }
 
