@@ -85,5 +85,12 @@ public class ClickTests
         units[0].MoveTo(new Vector3(3, 0, 3));
         game.Frames();
         Assert.Equal(4, units[0].GetMoveablePos().Distinct().Count());
+
+        // the long way round a wall; no way out where water closes a tile in
+        for (int y = 2; y < 5; y++) game.map.SwitchTile(game.water, new Vector2Int(2, y));
+        Assert.Equal(8 + 2 * Mathf.Sqrt(2), pathfinder.totalCost(pathfinder.FindPath(new Vector2Int(1, 0), new Vector2Int(3, 0))), 4);
+        Paint(game, game.water, new Vector2Int(5, 5), 1);
+        game.map.SwitchTile(game.grass, new Vector2Int(5, 5));
+        Assert.Null(pathfinder.FindPath(new Vector2Int(5, 5), new Vector2Int(3, 3)));
     }
 }

@@ -14,7 +14,8 @@ public class MenuTests
     public void AVillageBuildsAnAffordableModificationOnItsResourceTile()
     {
         Game game = Start();
-        game.mill.productionCost = 3;
+        game.mill.productionCost = game.hills.productionCost = 3;
+        game.forest.modifications = new[] { game.mill, game.hills };
         Settler settler = SettlerOf(game, 0);
         Vector2Int pos = Pos(game, settler), forest = pos + new Vector2Int(pos.x > 0 ? -1 : 1, 0);
         Paint(game, game.grass, pos, 0);
@@ -28,7 +29,7 @@ public class MenuTests
         game.Press("Next Turn");
         Assert.NotNull(Tile().Find("InfoSign(Clone)")); // the village earned its third coin before its tiles looked
         game.Click(forest.x, forest.y);
-        Assert.Contains(", Modification(Clone)\n", game.Screen());
+        Assert.Contains(", Modification(Clone), Modification(Clone)\n", game.Screen());
         game.Key("Cancel");
         Assert.False(game.ui.pauseMenu.activeSelf);
         game.Click(pos.x, pos.y);

@@ -10,13 +10,18 @@ public class StartTests
         Game game = Start();
 
         Assert.Contains("labels: Turn 1 / 30\n", game.Screen());
-        for (int x = 0; x < game.map.size.x; x++)
-            for (int y = 0; y < game.map.size.y; y++)
-                Assert.NotNull(game.map.getBiom(new Vector2Int(x, y)));
         for (int i = 0; i < 2; i++)
         {
             Settler settler = Assert.IsType<Settler>(Assert.Single(PlayerOf(game, i).Interactables));
             Assert.True(game.map.TileStandable(Pos(game, settler)));
+        }
+        for (int build = 0; build < 2; build++)
+        {
+            for (int x = 0; x < game.map.size.x; x++)
+                for (int y = 0; y < game.map.size.y; y++)
+                    Assert.NotNull(game.map.getBiom(new Vector2Int(x, y)));
+            Engine.Run(game.map.Build); // a second map fills as the first
+            game.Frames();
         }
     }
 }

@@ -75,6 +75,7 @@ public class GlobalUIHandler : MonoBehaviour
     public void PermissionToBuild(Tile tile)
     {
         permissionType = PermissionType.BuildVillageExtention;
+        tileSource.toBuild = tile;
         AskPermissionMenu.text = "Build a " + tile.name
             + " for " + tile.productionCost + " Production Coins?";
         AskPermissionMenu.gameObject.SetActive(true);

@@ -50,6 +50,7 @@ public class MapController : MonoBehaviour
         tiles = new GameObject[size.x, size.y];
         next = tiles.Clone()as GameObject[,];
         totalTiles = size.x * size.y;
+        currentTiles = 0;
 
         //set base tiles on skelleton
         for (int i = 0; i < Bioms.Length; i++)

@@ -35,6 +35,8 @@ public class Pathfinder
 
         for (int i = 0;i<1000;i++)
         {
+            if (openList.Count == 0) return null;
+
             Node current = GetLowestF(openList);
             Close(current);
 
@@ -73,7 +75,7 @@ public class Pathfinder
 
                 if (neighbourPos.x >= 0 && neighbourPos.x <= map.size.x-1 && neighbourPos.y >= 0 && neighbourPos.y <= map.size.y-1)
                 {
-                    nodes[neighbourPos.x, neighbourPos.y] = new Node(neighbourPos, map.TileStandable(neighbourPos), current);
+                    nodes[neighbourPos.x, neighbourPos.y].walkable = map.TileStandable(neighbourPos);
 
                     if (!nodes[neighbourPos.x, neighbourPos.y].walkable) continue;
 
@@ -95,19 +97,13 @@ public class Pathfinder
 
                 Vector2 step = node.pos - current.pos;
 
+                if (openList.Contains(node) && current.gCost + 1 >= node.gCost) continue;
+
                 node.parent = current;
                 node.gCost = current.gCost + 1;
                 node.hCost = Mathf.Pow(node.pos.x - targetPos.x,2) + Mathf.Pow(node.pos.y - targetPos.y,2);
 
-                foreach (Node nOpen in openList)
-                {
-                    if (node == nOpen && node.gCost > nOpen.gCost)
-                    {
-                        continue;
-                    }
-                }
-
-                openList.Add(node);
+                if (!openList.Contains(node)) openList.Add(node);
             }
         }
 
