@@ -97,13 +97,14 @@ public class Pathfinder
 
                 Vector2 step = node.pos - current.pos;
 
-                if (openList.Contains(node) && current.gCost + 1 >= node.gCost) continue;
+                bool open = openList.Contains(node);
+                if (open && current.gCost + 1 >= node.gCost) continue;
 
                 node.parent = current;
                 node.gCost = current.gCost + 1;
                 node.hCost = Mathf.Pow(node.pos.x - targetPos.x,2) + Mathf.Pow(node.pos.y - targetPos.y,2);
 
-                if (!openList.Contains(node)) openList.Add(node);
+                if (!open) openList.Add(node);
             }
         }
 
