@@ -453,8 +453,7 @@ public class MapController : MonoBehaviour
         Interacable foc = GameManager.instance.currentPlayer.focus;
         if (foc is TileHandler)
         {
-            MapController map = GameManager.instance.map;
-            map.SwitchTile(tile, GameManager.instance.ToVector2Int(foc.transform.position));
+            GameManager.instance.map.SwitchTile(tile, GameManager.instance.ToVector2Int(foc.transform.position));
         }
         else
         {

@@ -95,8 +95,6 @@ public class Pathfinder
                     }
                 }
 
-                Vector2 step = node.pos - current.pos;
-
                 bool open = openList.Contains(node);
                 if (open && current.gCost + 1 >= node.gCost) continue;
 

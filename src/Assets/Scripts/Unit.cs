@@ -108,7 +108,7 @@ public abstract class Unit : Interacable
     public void UpdateMoveablePos()
     {
         int pt = stats.fpt;
-        MapController map = GameManager.instance.map.GetComponent<MapController>();
+        MapController map = GameManager.instance.map;
 
         for (int x = -pt; x <= pt; x++)
         {
