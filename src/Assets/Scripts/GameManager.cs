@@ -123,11 +123,11 @@ public class GameManager : MonoBehaviour
         {
             foreach (Transform child in players[i].transform)
             {
-                Interacable unit = child.GetComponent<Interacable>();
-                if (unit != null)
+                Interacable interactable = child.GetComponent<Interacable>();
+                if (interactable != null)
                 {
-                    if ((unit).transform.position == new Vector3(pos.x, 0, pos.y))
-                        return unit;
+                    if (interactable.transform.position == new Vector3(pos.x, 0, pos.y))
+                        return interactable;
                 }
             }
         }
@@ -142,7 +142,7 @@ public class GameManager : MonoBehaviour
                 Unit unit = child.GetComponent<Unit>();
                 if (unit != null)
                 {
-                    if ((unit).transform.position == new Vector3(pos.x, 0, pos.y))
+                    if (unit.transform.position == new Vector3(pos.x, 0, pos.y))
                         return unit;
                 }
             }

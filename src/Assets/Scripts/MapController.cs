@@ -161,8 +161,8 @@ public class MapController : MonoBehaviour
 
                 List<Vector2Int> spawnedIn = new List<Vector2Int>();
                 //ammont of tiles to spawn from tile.countPerHoundred by getting the total ammount of tiles on the map
-                int pos = (int)((tile.countPerHoundred / 100f) * size.x * size.y);
-                for (int i = 0; i < pos; i++)
+                int amount = (int)((tile.countPerHoundred / 100f) * size.x * size.y);
+                for (int i = 0; i < amount; i++)
                 {
                     Vector2Int position;
                     do
@@ -177,10 +177,10 @@ public class MapController : MonoBehaviour
                     spawnedIn.Add(position);
                 }
 
-                foreach (Vector2Int pos1 in spawnedIn)
+                foreach (Vector2Int pos in spawnedIn)
                 {
-                    Destroy(tiles[pos1.x, pos1.y].gameObject);
-                    tiles[pos1.x, pos1.y] = SpawnTile(tile, pos1);
+                    Destroy(tiles[pos.x, pos.y].gameObject);
+                    tiles[pos.x, pos.y] = SpawnTile(tile, pos);
                 }
             }
         }
@@ -298,11 +298,11 @@ public class MapController : MonoBehaviour
             {
                 if (!HighlightAtPos(pos))
                 {
-                    Interacable unit = GameManager.instance.GetInteractable(pos);
+                    Interacable interactable = GameManager.instance.GetInteractable(pos);
                     Color color;
-                    if (unit == null)
+                    if (interactable == null)
                         color = positiv;
-                    else if (unit.player != GameManager.instance.currentPlayer)
+                    else if (interactable.player != GameManager.instance.currentPlayer)
                         color = negativ;
                     else
                         continue;
@@ -485,24 +485,24 @@ public class MapController : MonoBehaviour
 
     private GameObject SpawnTile(Tile tile, Vector2Int pos)
     {
-        GameObject tmp = new GameObject("(Tile) " + tile.name);
-        tmp.transform.parent = tilesParent;
+        GameObject tileObject = new GameObject("(Tile) " + tile.name);
+        tileObject.transform.parent = tilesParent;
 
-        tmp.transform.localPosition = new Vector3(pos.x, 0, pos.y);
-        tmp.AddComponent<TileHandler>().tileInfo = tile;
+        tileObject.transform.localPosition = new Vector3(pos.x, 0, pos.y);
+        tileObject.AddComponent<TileHandler>().tileInfo = tile;
 
         if (tile.randomRotation)
         {
-            tmp.transform.eulerAngles = new Vector3(
-                tmp.transform.eulerAngles.x,
+            tileObject.transform.eulerAngles = new Vector3(
+                tileObject.transform.eulerAngles.x,
                 UnityEngine.Random.Range(0, 4) * 90,
-                tmp.transform.eulerAngles.z);
+                tileObject.transform.eulerAngles.z);
         }
 
-        next[pos.x, pos.y] = tmp;
+        next[pos.x, pos.y] = tileObject;
         currentTiles++;
 
-        return tmp;
+        return tileObject;
     }
 
     private void Clear()

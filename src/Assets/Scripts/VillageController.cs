@@ -111,9 +111,9 @@ public class VillageController : Interacable
 
     public bool Contains(TileHandler tile)
     {
-        foreach (Vector2Int center in tiles)
+        foreach (Vector2Int pos in tiles)
         {
-            if (GameManager.instance.ToVector2Int(tile.transform.position) == center)
+            if (GameManager.instance.ToVector2Int(tile.transform.position) == pos)
             {
                 return true;
             }
