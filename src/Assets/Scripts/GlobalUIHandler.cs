@@ -98,7 +98,7 @@ public class GlobalUIHandler : MonoBehaviour
             AskPermissionMenu.gameObject.SetActive(false);
         }
     }
-    #endregion##
+    #endregion
 
     #region recourceMenu
     public GameObject RecourceUI = null;
