@@ -17,11 +17,14 @@ public class StartTests
         }
         for (int build = 0; build < 2; build++)
         {
+            if (build > 0)
+            {
+                Engine.Run(game.map.Build); // a second map fills as the first
+                game.Frames();
+            }
             for (int x = 0; x < game.map.size.x; x++)
                 for (int y = 0; y < game.map.size.y; y++)
                     Assert.NotNull(game.map.getBiom(new Vector2Int(x, y)));
-            Engine.Run(game.map.Build); // a second map fills as the first
-            game.Frames();
         }
     }
 }

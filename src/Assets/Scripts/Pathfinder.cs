@@ -87,14 +87,6 @@ public class Pathfinder
 
             foreach (Node node in neighbours)
             {
-                foreach (Node nClose in closedList)
-                {
-                    if (node == nClose)
-                    {
-                        continue;
-                    }
-                }
-
                 bool open = openList.Contains(node);
                 if (open && current.gCost + 1 >= node.gCost) continue;
 
